@@ -3,17 +3,8 @@
 using System;
 
 namespace SA.Common.Pattern {
-	public class Singleton<T> where T : new() {
-		private static T _instance;
-
-		public static T Instance {
-			get {
-				if (_instance == null) {
-					_instance = new T ();
-				}
-				return _instance;
-			}
-		}
+	// The plug-in's singleton works as the game's own: one instance, made on first use.
+	public class Singleton<T> : Singleton_Normal<T> where T : new() {
 	}
 }
 
