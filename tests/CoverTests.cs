@@ -27,7 +27,7 @@ public class CoverTests : GameTest {
 		Host.Click ("Click_MusicButton");
 		Host.Click ("Click_SoundButton");
 		Assert.Equal (Cover.Music_N, Cover.MusicButton.GetComponent<Image> ().sprite);
-		string saved = System.IO.File.ReadAllText (System.IO.Path.Combine (SaveDir, "GameData.xml"));
+		string saved = Saved ();
 		Assert.Contains ("<isMusic>false</isMusic>", saved);
 		Assert.Contains ("<isSound>false</isSound>", saved);
 		Host.Click ("Click_StaffButton");

@@ -47,6 +47,12 @@ public abstract class GameTest : IDisposable {
 		Host.Wait (4);
 	}
 
+	protected void Jumps(int count) {
+		for (int i = 0; i < count; i++) {
+			Jump ();
+		}
+	}
+
 	protected void Jump(string key = null) {
 		string step = Host.Step (Map.CurIndex + 1);
 		Host.Key (key ?? (step == "L" ? "a" : (step == "R" ? "d" : "s")));
@@ -65,6 +71,14 @@ public abstract class GameTest : IDisposable {
 
 	protected GameObject Under(GameObject o, string path) {
 		return o.transform.Find (path).gameObject;
+	}
+
+	protected string Saved() {
+		return File.ReadAllText (Path.Combine (SaveDir, "GameData.xml"));
+	}
+
+	protected string OverText(string name) {
+		return Under (Canvas ("OverPanel"), name).GetComponent<UnityEngine.UI.Text> ().text;
 	}
 
 	protected int Count(string text) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class RunTests : GameTest {
@@ -23,15 +22,13 @@ public class RunTests : GameTest {
 		Host.Wait (1);
 		Assert.False (Gm.TipPanel.activeSelf);
 		Assert.Equal (0, Map.transform.Find ("Cube_1").childCount);
-		for (int i = 0; i < 9; i++) {
-			Jump ();
-		}
+		Jumps (9);
 		for (int i = 0; i < 12; i++) {
 			string step = Host.Step (Map.CurIndex + 1);
 			Host.Tap (step == "L" ? 0.1f : (step == "R" ? 0.9f : 0.5f));
 			Host.Wait (0.5f);
 		}
-		foreach (string key in new[] { "left", "right", "down" }) {
+		for (int i = 0; i < 3; i++) {
 			string step = Host.Step (Map.CurIndex + 1);
 			Host.Key (step == "L" ? "left" : (step == "R" ? "right" : "down"));
 			Host.Wait (0.5f);
@@ -50,16 +47,14 @@ public class RunTests : GameTest {
 		Start ();
 		Odds (0, 1, 0, 0);
 		Play ();
-		for (int i = 0; i < 8; i++) {
-			Jump ();
-		}
+		Jumps (8);
 		Miss ();
 		Assert.True (Canvas ("OverPanel").activeSelf);
-		Assert.Equal ("8", Under (Canvas ("OverPanel"), "DisText").GetComponent<Text> ().text);
-		Assert.Equal ("3", Under (Canvas ("OverPanel"), "SugerText").GetComponent<Text> ().text);
+		Assert.Equal ("8", OverText ("DisText"));
+		Assert.Equal ("3", OverText ("SugerText"));
 		Assert.Equal (3, Data.curSuger);
 		Assert.Equal (8, Data.maxDis);
-		Assert.Contains ("<maxDis>8</maxDis>", System.IO.File.ReadAllText (System.IO.Path.Combine (SaveDir, "GameData.xml")));
+		Assert.Contains ("<maxDis>8</maxDis>", Saved ());
 
 		Host.Click ("Click_Restart");
 		Host.Wait (2);
@@ -85,9 +80,7 @@ public class RunTests : GameTest {
 		Start ();
 		Odds (1, 0, 0, 0);
 		Play ();
-		for (int i = 0; i < 5; i++) {
-			Jump ();
-		}
+		Jumps (5);
 		Assert.Equal ("Trap", Host.Item (6));
 		Jump ();
 		Host.Wait (1);
@@ -102,9 +95,7 @@ public class RunTests : GameTest {
 		Start ();
 		Odds (0, 0, 1, 0);
 		Play ();
-		for (int i = 0; i < 6; i++) {
-			Jump ();
-		}
+		Jumps (6);
 		Assert.True (Gm.IsFly);
 		Host.Wait (3);
 		Assert.False (Gm.IsFly);
@@ -118,9 +109,7 @@ public class RunTests : GameTest {
 		Start ();
 		Odds (0, 0, 0, 1);
 		Play ();
-		for (int i = 0; i < 6; i++) {
-			Jump ();
-		}
+		Jumps (6);
 		Host.Wait (2);
 		Assert.True (Gm.IsSuper);
 		Transform role = Gm.RolerContent.transform.Find ("Roler0(Clone)");
@@ -137,15 +126,13 @@ public class RunTests : GameTest {
 		Odds (1, 0, 0, 0);
 		Host.Click ("Click_Restart");
 		Host.Wait (2);
-		for (int i = 0; i < 5; i++) {
-			Jump ();
-		}
+		Jumps (5);
 		Gm.IsSuper = true;
 		Jump ();
 		Host.Wait (1);
 		Assert.Null (Host.Item (6));
 		Assert.Equal (6, Map.CurIndex);
 		Miss ();
-		Assert.Equal ("2", Under (Canvas ("OverPanel"), "SugerText").GetComponent<Text> ().text);
+		Assert.Equal ("2", OverText ("SugerText"));
 	}
 }

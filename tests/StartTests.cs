@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +10,7 @@ public class StartTests : GameTest {
 		Assert.Equal (1f, group.alpha);
 		Assert.True (group.interactable);
 		Assert.Equal (0, Gm.CurState);
-		string saved = File.ReadAllText (Path.Combine (SaveDir, "GameData.xml"));
+		string saved = Saved ();
 		Assert.Contains ("<RolerConfig>1000000000000000</RolerConfig>", saved);
 		Assert.Contains ("<isAccept>false</isAccept>", saved);
 		Assert.Contains ("<isShowAds>true</isShowAds>", saved);
