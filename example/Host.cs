@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public static class Host {
 	public static void Wait(float seconds) {
@@ -83,6 +84,17 @@ public static class Host {
 		return MapManager.get.transform.Find ("Cube_" + i);
 	}
 
+	// The names of a panel's active children in scene order, in brackets, or nothing.
+	static string ActiveChildren(Transform t) {
+		System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string> ();
+		for (int i = 0; i < t.childCount; i++) {
+			if (t.GetChild (i).gameObject.activeSelf) {
+				names.Add (t.GetChild (i).name);
+			}
+		}
+		return names.Count == 0 ? "" : " (" + string.Join (", ", names) + ")";
+	}
+
 	// The screen in words.
 	public static string Show() {
 		GameManager gm = GameManager.get;
@@ -90,11 +102,28 @@ public static class Host {
 		StringBuilder s = new StringBuilder ();
 		s.Append ("state " + gm.CurState + (gm.IsStart ? ", input open" : "") + (gm.IsFly ? ", flying" : "") + (gm.IsSuper ? ", giant" : ""));
 		s.Append ("\npanels:");
+		CoverPanel cover = null;
 		foreach (BasePanel panel in OpenPanels ()) {
 			s.Append (" " + panel.name);
 			OverPanel over = panel as OverPanel;
 			if (over != null) {
 				s.Append (" (distance " + over.DisText.text + ", candies " + over.SugerText.text + ")");
+			} else {
+				s.Append (ActiveChildren (panel.transform));
+			}
+			cover = panel as CoverPanel ?? cover;
+		}
+		if (gm.TipPanel.activeInHierarchy) {
+			s.Append (" TipPanel");
+		}
+		if (cover != null && cover.SelectPanel.activeSelf) {
+			s.Append ("\nroles: candy " + cover.Select_SugerInfoPanel.transform.Find ("Text").GetComponent<Text> ().text);
+			s.Append (cover.Select_BuySugerContent.GetComponent<RectTransform> ().anchoredPosition.x == 0 ? ", buy-candy panel:" : ":");
+			Transform roles = cover.Select_RolerContent.transform;
+			for (int i = 0; i < roles.childCount; i++) {
+				string text = roles.GetChild (i).Find ("Text").GetComponent<Text> ().text.Replace ('\n', ' ').Trim ();
+				s.Append ((i == 0 ? " " : ", ") + roles.GetChild (i).name + (roles.GetChild (i).GetComponent<Image> ().color.a < 0.9f ? " locked" : "")
+					+ (string.IsNullOrEmpty (text) ? "" : " " + text));
 			}
 		}
 		Vector3 pos = gm.RolerContent.transform.position;
@@ -102,7 +131,7 @@ public static class Host {
 			typeof(GameManager).GetField ("_curSugerCount", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (gm), MapManager.get.CurIndex);
 		s.Append ("\nnext cubes:");
 		for (int i = MapManager.get.CurIndex + 1; i <= MapManager.get.CurIndex + 5 && Cube (i) != null; i++) {
-			s.Append (" " + Step (i) + (Item (i) == null ? "" : " " + Item (i)) + ",");
+			s.Append (" " + Step (i) + (Item (i) == null ? "" : " " + Item (i)) + (Cube (i).Find (MapManager.get.TipPref.name) == null ? "" : " Tip") + ",");
 		}
 		s.AppendFormat ("\nsaved: roles {0}, role {1}, candy {2} (best {3}), best distance {4}, music {5}, sound {6}, terms accepted {7}, ads {8}, language {9}",
 			p.RolerConfig, p.curRoler, p.curSuger, p.maxSuger, p.maxDis, p.isMusic, p.isSound, p.isAccept, p.isShowAds, p.language);
