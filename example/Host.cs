@@ -121,8 +121,9 @@ public static class Host {
 			s.Append (cover.Select_BuySugerContent.GetComponent<RectTransform> ().anchoredPosition.x == 0 ? ", buy-candy panel:" : ":");
 			Transform roles = cover.Select_RolerContent.transform;
 			for (int i = 0; i < roles.childCount; i++) {
-				string text = roles.GetChild (i).Find ("Text").GetComponent<Text> ().text.Replace ('\n', ' ').Trim ();
-				s.Append ((i == 0 ? " " : ", ") + roles.GetChild (i).name + (roles.GetChild (i).GetComponent<Image> ().color.a < 0.9f ? " locked" : "")
+				Transform item = roles.GetChild (i);
+				string text = item.Find ("Text").GetComponent<Text> ().text.Replace ('\n', ' ').Trim ();
+				s.Append ((i == 0 ? " " : ", ") + item.name + (item.GetComponent<Image> ().color.a < 0.9f ? " locked" : "")
 					+ (string.IsNullOrEmpty (text) ? "" : " " + text));
 			}
 		}
