@@ -338,6 +338,15 @@ public class CoverPanel : BasePanel {
                 SafeButton.SetActive(true);
                 SetupButton.SetActive(true);
                 ItemButton.GetComponent<Image>().DOKill();
+                RolerButton.GetComponent<Image>().DOKill();
+                RankButton.GetComponent<Image>().DOKill();
+                SafeButton.GetComponent<Image>().DOKill();
+                SetupButton.GetComponent<Image>().DOKill();
+                MusicButton.SetActive(false);
+                SoundButton.SetActive(false);
+                StaffButton.SetActive(false);
+                RebuyButton.SetActive(false);
+                RemoveAdsButton.SetActive(false);
                 ItemButton.GetComponent<Image>().DOFade(0, 0.25f).OnComplete(delegate {
                     ItemButton.GetComponent<RectTransform>().localScale = new Vector3(0.5f, -0.5f, 0.5f);
                     ItemButton.GetComponent<Image>().DOFade(0.5f, 0.3f).SetDelay(0.15f);
@@ -416,6 +425,7 @@ public class CoverPanel : BasePanel {
             playClickSound();
         }
         SugerBugButton.GetComponent<Image>().sprite = Suger_Y;
+        _isShowBuy = false;
         Select_BuySugerContent.transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(800, 0);
         Select_RolerContent.transform.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         updateSugerInSugerInfo();
@@ -562,6 +572,7 @@ public class CoverPanel : BasePanel {
             item.transform.Find("Text").GetComponent<Outline>().effectColor = new Color(189f / 255f, 0, 231f / 255f);
             item.transform.Find("Text").GetComponent<Text>().DOFade(1, 0.2f);
             GameDataManager.gameParam.curRoler = _selTAG;
+            GameDataManager.Instance.writeData();
             GameManager.get.ChangeRoler();
         }
         //解鎖ROLER
@@ -831,6 +842,11 @@ public class CoverPanel : BasePanel {
 
     public void Click_SetupButton() {
         playClickSound();
+        MusicButton.GetComponent<Image>().DOKill();
+        SoundButton.GetComponent<Image>().DOKill();
+        StaffButton.GetComponent<Image>().DOKill();
+        RebuyButton.GetComponent<Image>().DOKill();
+        RemoveAdsButton.GetComponent<Image>().DOKill();
         _isShowSetup = !_isShowSetup;
         if (_isShowSetup) {
             MusicButton.SetActive(true);

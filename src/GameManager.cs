@@ -773,8 +773,7 @@ public class GameManager : MonoBehaviour {
 	// 人物变身
 	void super_Begin(){
 		// -1 marks the grow animation. Update counts only while the value is 0 or more, so giant
-		// time starts when the scale-up finishes. A super_End during the grow writes -2, and the
-		// check below then leaves it alone.
+		// time starts when the scale-up finishes. A super_End during the grow kills it.
 		_curSuperTime = -1;
 		_curRoler.transform.DOScale (RoleSize_Super, 0.8f).SetDelay(0.4f).SetEase(Ease.OutElastic).OnComplete (()=>{
 			if(_curSuperTime == -1){
@@ -791,6 +790,7 @@ public class GameManager : MonoBehaviour {
 		// super_Begin has since written -1, so a giant item picked up mid-shrink keeps the giant
 		// state.
 		_curSuperTime = -2;
+		_curRoler.transform.DOKill ();
 		_curRoler.transform.DOScale (RoleSize_Def, 0.8f).OnComplete (()=>{
 			if(_curSuperTime == -2){
 				_isSuper = false;
@@ -1131,6 +1131,7 @@ public class GameManager : MonoBehaviour {
 
 		_coverRoler = GameObject.Instantiate (RolerList [GameDataManager.gameParam.curRoler], _curCover.transform.Find ("Roler").transform.position, Quaternion.identity, _curCover.transform.Find ("Roler").transform) as GameObject;
 		_coverRoler.transform.rotation = Quaternion.Euler (new Vector3 (0f, 180, 0f));
+		_defJumpSound = _curJumpSound = JumpSoundParam [GameDataManager.gameParam.curRoler];
 	}
 
 	public void SelectPlay(){

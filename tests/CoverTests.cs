@@ -27,6 +27,12 @@ public class CoverTests : GameTest {
 		Host.Click ("Click_MusicButton");
 		Host.Click ("Click_SoundButton");
 		Assert.Equal (Cover.Music_N, Cover.MusicButton.GetComponent<Image> ().sprite);
+		// Closed and opened again at once, the setup menu and then the item menu stay shown.
+		Host.Click ("Click_SetupButton");
+		Host.Wait (0.2f);
+		Host.Click ("Click_SetupButton");
+		Host.Wait (1);
+		Assert.True (Cover.MusicButton.activeSelf);
 		string saved = Saved ();
 		Assert.Contains ("<isMusic>false</isMusic>", saved);
 		Assert.Contains ("<isSound>false</isSound>", saved);
@@ -39,6 +45,16 @@ public class CoverTests : GameTest {
 		Host.Click ("Click_ShowItem");
 		Host.Wait (1);
 		Assert.False (Cover.RolerButton.activeSelf);
+		Assert.False (Cover.MusicButton.activeSelf);
+		Host.Click ("Click_ShowItem");
+		Host.Wait (1);
+		Host.Click ("Click_SetupButton");
+		Host.Wait (1);
+		Host.Click ("Click_ShowItem");
+		Host.Wait (0.1f);
+		Host.Click ("Click_ShowItem");
+		Host.Wait (1);
+		Assert.Equal (1f, Cover.RolerButton.GetComponent<Image> ().color.a);
 		Assert.False (Cover.MusicButton.activeSelf);
 	}
 
@@ -68,6 +84,7 @@ public class CoverTests : GameTest {
 
 		Host.Click ("Click_RolerByView", "1");
 		Assert.Equal (1, Data.curRoler);
+		Assert.Contains ("<curRoler>1</curRoler>", Saved ());
 		Transform coverRole = Gm.transform.Find ("Cover(Clone)/Roler");
 		Assert.Equal ("Roler1(Clone)", coverRole.GetChild (coverRole.childCount - 1).name);
 
@@ -81,12 +98,23 @@ public class CoverTests : GameTest {
 		Host.Click ("Click_ShowItem");
 		Host.Wait (2);
 		Assert.Equal (0, Gm.CurState);
+		Host.Wait (2);
+		Assert.Contains ("[sound] Jump_Man 0.6", Output.ToString ());
 		Host.Click ("Click_RolerButton");
 		Host.Wait (2);
+		// Played with the buy-candy panel in view, then back to the selection from the over panel.
+		Host.Click ("Click_BuySuger");
+		Host.Wait (1);
 		Host.Click ("Click_SelectTapPlay");
 		Host.Wait (5);
 		Assert.Equal (1, Gm.CurState);
 		Assert.True (Gm.IsStart);
 		Assert.Equal ("Roler1(Clone)", Gm.RolerContent.transform.GetChild (Gm.RolerContent.transform.childCount - 1).name);
+		Miss ();
+		Host.Click ("Click_Roler");
+		Host.Wait (3);
+		Host.Click ("Click_RolerByView", "1");
+		Host.Wait (5);
+		Assert.Equal (1, Gm.CurState);
 	}
 }

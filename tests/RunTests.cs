@@ -134,5 +134,15 @@ public class RunTests : GameTest {
 		Assert.Equal (6, Map.CurIndex);
 		Miss ();
 		Assert.Equal ("2", OverText ("SugerText"));
+
+		// A flight taken before the giant has grown ends the giant at its own size.
+		Odds (0, 0, 0, 1);
+		Host.Click ("Click_Restart");
+		Host.Wait (2);
+		Odds (0, 0, 1, 0);
+		Jumps (17);
+		Host.Wait (3);
+		Assert.False (Gm.IsSuper);
+		Assert.Equal (Gm.RoleSize_Def, Gm.RolerContent.transform.Find ("Roler0(Clone)").localScale.x, 3);
 	}
 }
