@@ -126,7 +126,7 @@ public class CoverPanel : BasePanel {
         MusicButton.GetComponent<Image>().sprite = GameDataManager.gameParam.isMusic ? Music_Y : Music_N;
         SoundButton.GetComponent<Image>().sprite = GameDataManager.gameParam.isSound ? Sound_Y : Sound_N;
         //比例超過主控台調位置
-        if (((float)Screen.height / (float)Screen.width) > 0.74f) {
+        if (((float)Screen.height / Screen.width) > 0.74f) {
             MusicButton.transform.localPosition = new Vector3(SetupButton.transform.localPosition.x, SetupButton.transform.localPosition.y - 85);
             SoundButton.transform.localPosition = new Vector3(SetupButton.transform.localPosition.x, SetupButton.transform.localPosition.y - 170);
             StaffButton.transform.localPosition = new Vector3(SetupButton.transform.localPosition.x, SetupButton.transform.localPosition.y - 255);
@@ -869,7 +869,7 @@ public class CoverPanel : BasePanel {
                 StaffButton.SetActive(false);
                 RebuyButton.SetActive(false);
                 RemoveAdsButton.SetActive(false);
-            }); ;
+            });
             SoundButton.GetComponent<Image>().DOFade(0, 0.2f).SetDelay(0.20f);
             StaffButton.GetComponent<Image>().DOFade(0, 0.2f).SetDelay(0.15f);
             RebuyButton.GetComponent<Image>().DOFade(0, 0.2f).SetDelay(0.10f);

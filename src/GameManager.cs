@@ -297,7 +297,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		// 生成封面
-		_curCover = GameObject.Instantiate (CoverPref, Vector3.zero, Quaternion.identity, transform) as GameObject;
+		_curCover = GameObject.Instantiate (CoverPref, Vector3.zero, Quaternion.identity, transform);
 
 
 		ChangeRoler ();
@@ -943,7 +943,7 @@ public class GameManager : MonoBehaviour {
 			GameObject.Destroy (_curRoler);
 			_curRoler = null;
 		}
-		_curRoler = GameObject.Instantiate (RolerList [GameDataManager.gameParam.curRoler], RolerContent.transform.position, Quaternion.identity, RolerContent.transform) as GameObject;
+		_curRoler = GameObject.Instantiate (RolerList [GameDataManager.gameParam.curRoler], RolerContent.transform.position, Quaternion.identity, RolerContent.transform);
 		_tempRolerMaterial = _curRoler.transform.Find ("R").GetComponent<MeshRenderer> ().material;
 		Color tempC = _tempRolerMaterial.color;
 		tempC.a = 0f;
@@ -1129,7 +1129,7 @@ public class GameManager : MonoBehaviour {
 			_coverRoler = null;
 		}
 
-		_coverRoler = GameObject.Instantiate (RolerList [GameDataManager.gameParam.curRoler], _curCover.transform.Find ("Roler").transform.position, Quaternion.identity, _curCover.transform.Find ("Roler").transform) as GameObject;
+		_coverRoler = GameObject.Instantiate (RolerList [GameDataManager.gameParam.curRoler], _curCover.transform.Find ("Roler").transform.position, Quaternion.identity, _curCover.transform.Find ("Roler").transform);
 		_coverRoler.transform.rotation = Quaternion.Euler (new Vector3 (0f, 180, 0f));
 		_defJumpSound = _curJumpSound = JumpSoundParam [GameDataManager.gameParam.curRoler];
 	}

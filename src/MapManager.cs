@@ -249,7 +249,7 @@ public class MapManager : MonoBehaviour {
 	}
 
 	GameObject Make(GameObject pref, Vector3 P, Transform parent){
-		GameObject obj = GameObject.Instantiate (pref, P, Quaternion.identity, parent) as GameObject;
+		GameObject obj = GameObject.Instantiate (pref, P, Quaternion.identity, parent);
 		obj.name = pref.name;
 		return obj;
 	}
