@@ -596,10 +596,10 @@ public class CoverPanel : BasePanel {
                             _iTEM.transform.DOScale(1, 0.2f);
                         });
                         //記錄核心
-                        string st3 = GameDataManager.gameParam.RolerConfig;
-                        st3 = st3.Remove(_selTAG, 1);
-                        st3 = st3.Insert(_selTAG, "1");
-                        GameDataManager.gameParam.RolerConfig = st3;
+                        string tempStr = GameDataManager.gameParam.RolerConfig;
+                        tempStr = tempStr.Remove(_selTAG, 1);
+                        tempStr = tempStr.Insert(_selTAG, "1");
+                        GameDataManager.gameParam.RolerConfig = tempStr;
                         GameDataManager.Instance.writeData();
                         GameManager.get.CheckAchievements();
                     }
@@ -620,10 +620,10 @@ public class CoverPanel : BasePanel {
                             _iTEM.transform.DOScale(1, 0.2f);
                         });
                         //記錄核心
-                        string st3 = GameDataManager.gameParam.RolerConfig;
-                        st3 = st3.Remove(_selTAG, 1);
-                        st3 = st3.Insert(_selTAG, "1");
-                        GameDataManager.gameParam.RolerConfig = st3;
+                        string tempStr = GameDataManager.gameParam.RolerConfig;
+                        tempStr = tempStr.Remove(_selTAG, 1);
+                        tempStr = tempStr.Insert(_selTAG, "1");
+                        GameDataManager.gameParam.RolerConfig = tempStr;
                         GameDataManager.Instance.writeData();
                         GameManager.get.CheckAchievements();
                     }
@@ -642,10 +642,10 @@ public class CoverPanel : BasePanel {
                             _iTEM.transform.DOScale(1, 0.2f);
                         });
                         //記錄核心
-                        string st3 = GameDataManager.gameParam.RolerConfig;
-                        st3 = st3.Remove(_selTAG, 1);
-                        st3 = st3.Insert(_selTAG, "1");
-                        GameDataManager.gameParam.RolerConfig = st3;
+                        string tempStr = GameDataManager.gameParam.RolerConfig;
+                        tempStr = tempStr.Remove(_selTAG, 1);
+                        tempStr = tempStr.Insert(_selTAG, "1");
+                        GameDataManager.gameParam.RolerConfig = tempStr;
                         GameDataManager.Instance.writeData();
                         GameManager.get.CheckAchievements();
                     }

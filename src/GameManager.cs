@@ -46,7 +46,7 @@ public class GameManager : MonoBehaviour {
 	private bool _isBack = false;
 	private bool _isFly =false;
 	private bool _isSuper = false;
-	private bool _isFrist = true;
+	private bool _isFirst = true;
 
 	private float _curSuperTime = 0f;
 	private Vector3 TargetPos = new Vector3();
@@ -75,10 +75,10 @@ public class GameManager : MonoBehaviour {
 	private string _defJumpSound;
 	private string[] _curThemeMusic;
 
-	private float FlowXdis = 4f;
-	private float ShoadowAlpha = 90f / 255f;
+	private float FollowXDis = 4f;
+	private float ShadowAlpha = 90f / 255f;
 
-	private Vector3 CaramInitPos = new Vector3 (64f, 270, 0f);
+	private Vector3 CameraInitPos = new Vector3 (64f, 270, 0f);
 
 	/// <summary>
 	/// Indexed by curRoler, like JumpSoundParam, RolerUnlockParam and RolerList, so all must keep
@@ -467,7 +467,7 @@ public class GameManager : MonoBehaviour {
 				Shadow.transform.localScale = TargetPos * _coverRoler.transform.parent.transform.localScale.x;
 				// Alpha follows the square of the size: P = 0.8 gives 0.64 * 0.353 - 0.1, about
 				// 0.126.
-				_tempShadowColor.a = (P * P * ShoadowAlpha - 0.1f);
+				_tempShadowColor.a = (P * P * ShadowAlpha - 0.1f);
 				_tempShadowMaterial.color = _tempShadowColor;
 			}
 		} else if (_curState == 1)
@@ -475,9 +475,9 @@ public class GameManager : MonoBehaviour {
 			if (_isStart) {
 				// 移动摄像机
 				TargetPos = MCamera.transform.position;
-				// The camera leads the role by FlowXdis on x and closes about 4 * deltaTime of the
+				// The camera leads the role by FollowXDis on x and closes about 4 * deltaTime of the
 				// gap each frame.
-				TargetPos.x = RolerContent.transform.position.x + FlowXdis;
+				TargetPos.x = RolerContent.transform.position.x + FollowXDis;
 				MCamera.transform.position = Vector3.Lerp (MCamera.transform.position,TargetPos, 4f*Time.deltaTime);
 
 				// 移动玩家和阴影
@@ -491,7 +491,7 @@ public class GameManager : MonoBehaviour {
 				TargetPos.x = TargetPos.z = P * ShadowSizeParam [GameDataManager.gameParam.curRoler];
 
 				Shadow.transform.localScale = TargetPos;
-				_tempShadowColor.a = (P * P * ShoadowAlpha - 0.1f);
+				_tempShadowColor.a = (P * P * ShadowAlpha - 0.1f);
 				_tempShadowMaterial.color = _tempShadowColor;
 
 			} else {
@@ -507,7 +507,7 @@ public class GameManager : MonoBehaviour {
 	
 					Shadow.transform.localScale = TargetPos;
 					// Before input starts, alpha follows P itself rather than its square.
-					_tempShadowColor.a = (P * ShoadowAlpha - 0.1f);
+					_tempShadowColor.a = (P * ShadowAlpha - 0.1f);
 					_tempShadowMaterial.color = _tempShadowColor;
 				} else if (_tempShadowColor.a > 0) {
 					TargetPos.y = 1;
@@ -662,7 +662,7 @@ public class GameManager : MonoBehaviour {
 				MapManager.get.CubeClear(targetIndex);
 				if (isShake) {
 					EatSuger (nextP, 2);
-					MapManager.get.TrapDestory (targetIndex);
+					MapManager.get.TrapDestroy (targetIndex);
 					Shake ();
 				} else {
 					EatSuger (nextP);
@@ -801,7 +801,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	// 引导提示方法
-	void ShowTips_Guid(){
+	void ShowTips_Guide(){
 		GamePanel.SetActive (true);
 
 		Left.color = Color.clear;
@@ -951,7 +951,7 @@ public class GameManager : MonoBehaviour {
 
 
 		Shadow.transform.localScale = new Vector3 (ShadowSizeParam [GameDataManager.gameParam.curRoler], 1f, ShadowSizeParam [GameDataManager.gameParam.curRoler]);
-		_tempShadowColor.a = ShoadowAlpha;
+		_tempShadowColor.a = ShadowAlpha;
 		_tempShadowMaterial.color = _tempShadowColor;
 
 		_defJumpSound = _curJumpSound = JumpSoundParam [GameDataManager.gameParam.curRoler];
@@ -965,7 +965,7 @@ public class GameManager : MonoBehaviour {
 		// 摄像机
 		MCamera.orthographicSize = 40f;
 		MCamera.DOOrthoSize (72f, JumpSpeed * 2);
-		MCamera.transform.position = CaramInitPos;
+		MCamera.transform.position = CameraInitPos;
 		MCamera.transform.DOMoveY (20f, JumpSpeed * 2);
 
 
@@ -994,9 +994,9 @@ public class GameManager : MonoBehaviour {
 			// Input opens only after landing. The animated guide shows on the first game of the
 			// session and the plain tip afterwards.
 			_isStart = true;
-			if (_isFrist) {
-				_isFrist = false;
-				ShowTips_Guid ();
+			if (_isFirst) {
+				_isFirst = false;
+				ShowTips_Guide ();
 			} else {
 				ShowTips_Static ();
 			}

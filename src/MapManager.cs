@@ -144,7 +144,7 @@ public class MapManager : MonoBehaviour {
 		Punch (index, 0.8f);
 	}
 
-	public void TrapDestory(int index){
+	public void TrapDestroy(int index){
 		CubeClear (index);
 		if (GameDataManager.gameParam.isSound) {
 			AudioController.Instance.SoundPlay ("VFX_Item", 0.8f, 0.5f);
