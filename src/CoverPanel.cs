@@ -40,8 +40,6 @@ public class CoverPanel : BasePanel {
     private bool _isShowSetup;
     private bool _isShowBuy;
 
-    private static MUtilsox.CustomFunction_DBT ej;
-
     // Use this for initialization
     void Start() {
         if (canvasG == null) {
